@@ -9,11 +9,11 @@ public class LeaderBoard {
 	
 	public void Serialize()
 	{
-
+		PlayerPrefs.SetString("LeaderBoard", Helpers.Serialize(this));
 	}
 	
 	/// <summary>
-	/// Every path returns an empty board, so scores live only for this session.
+	/// Returns the board stored under "LeaderBoard", or a new, empty one when nothing is stored.
 	/// </summary>
 	public static LeaderBoard Deserialize()
 	{
@@ -22,7 +22,7 @@ public class LeaderBoard {
 			return new LeaderBoard();
 		}
 		
-		return new LeaderBoard();
+		return Helpers.Deserialize<LeaderBoard>(PlayerPrefs.GetString("LeaderBoard"));
 	}
 
 	/// <summary>
