@@ -111,7 +111,7 @@ public static class Game
 		if (dPad != null)
 			screen.AppendLine("D-pad: " + (dPad.GetComponent<Image>().rectTransform.anchorMin.x < 0.5f ? "left" : "right"));
 		BoardManager board = GameManager.instance != null ? GameManager.instance.boardManager : null;
-		for (int y = board != null && board.map != null ? board.rows - 1 : -1; y >= 0; y--)
+		for (int y = board != null && board.map != null && board.map.Cast<GameObject>().Any(tile => tile != null) ? board.rows - 1 : -1; y >= 0; y--)
 		{
 			screen.Append('|');
 			for (int x = 0; x < board.columns; x++)
