@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Game
@@ -70,7 +69,7 @@ public static class Game
 				Input.touches = new[] { Finger(TouchPhase.Ended, to.x, to.y) };
 				break;
 			case "dpad":
-				GameObject.Find("dPad" + char.ToUpper(words[1][0]) + words[1].Substring(1))?.GetComponent<PointerListener>().OnPointerDown(new PointerEventData());
+				Input.pointerDown = GameObject.Find("dPad" + char.ToUpper(words[1][0]) + words[1].Substring(1))?.GetComponent<PointerListener>();
 				break;
 			case "wait":
 				Engine.Run(float.Parse(words[1]));

@@ -95,4 +95,18 @@ public class GameOverTests : Play
 		Assert.Contains("[reviveWithGobletsButton] Pay 320 (can't press)", Screen);
 		Assert.Equal(1000 - 280, PlayerPrefs.GetInt("GobletCount"));
 	}
+
+	[Fact]
+	public void LeaderboardKeepsTheTopTenByPointsForEachMode()
+	{
+		LeaderBoard board = new LeaderBoard();
+		for (int points = 10; points <= 100; points += 10)
+			board.AddScore(points, "normal");
+		Assert.Equal(0, board.AddScore(105, "normal"));
+		Assert.Equal(-1, board.AddScore(5, "normal"));
+		Assert.Equal(0, board.AddScore(1, "darkness"));
+		LeaderBoard stored = LeaderBoard.Deserialize();
+		Assert.Equal(new[] { 105, 100, 90, 80, 70, 60, 50, 40, 30, 20 }, stored.normaLeaderBoard.ConvertAll(s => s.Points));
+		Assert.Equal(1, stored.darkModeLeaderBoard[0].Points);
+	}
 }
