@@ -44,11 +44,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name;
-		}
-
 		public static void Destroy(Object obj, float t = 0)
 		{
 			Engine.Destroy(obj, t);
