@@ -20,10 +20,10 @@ public class LevelTests : Play
 		Assert.InRange(Count<GobletAct>(), 3, 7);
 		Assert.True(Count<Dirt>() > 0);
 		Assert.True(Enumerable.Range(0, 20).All(x => Board.map[x, 19] == null));
-		Do("wait 1.6");
+		Do("wait 1.4");
 		Assert.Null(GameObject.FindWithTag("Player"));
 
-		Do("wait 0.4");
+		Do("wait 0.6");
 		Assert.NotNull(Board.map[0, 19].GetComponent<Player>());
 		Assert.NotNull(Board.map[19, 19].GetComponent<Door>());
 		Assert.Contains("Points: 0\n00/" + Math.Ceiling(Manager.gemMaxCount * 0.8) + "\n1\n0\n", Screen);
