@@ -10,6 +10,7 @@ using UnityEngine.UI;
 public static class Game
 {
 	static GameObject gameManager, soundManager;
+	static readonly Dictionary<string, char> tileCharacters = new Dictionary<string, char> { { "player", 'P' }, { "boulder", 'O' }, { "gem", '*' }, { "goblet", 'U' }, { "crate", 'C' }, { "dirt", '.' }, { "explosion", '#' } };
 
 	public static void Main()
 	{
@@ -129,7 +130,7 @@ public static class Game
 			return ' ';
 		if (tile.GetComponent<Door>() != null)
 			return tile.GetComponent<Door>().IsOpen() ? 'E' : 'D';
-		return new Dictionary<string, char> { { "player", 'P' }, { "boulder", 'O' }, { "gem", '*' }, { "goblet", 'U' }, { "crate", 'C' }, { "dirt", '.' }, { "explosion", '#' } }[tile.name.Replace("(Clone)", "")];
+		return tileCharacters[tile.name.Replace("(Clone)", "")];
 	}
 
 	static GameObject Child(GameObject parent, string name, params Type[] components)
