@@ -77,7 +77,9 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	void GetDependencies()
 	{
-		googleAnalytics = GameObject.Find("GAv3").GetComponent<GoogleAnalyticsV3>();
+		if (googleAnalytics == null) {
+			googleAnalytics = GameObject.Find("GAv3").GetComponent<GoogleAnalyticsV3>();
+		}
 
 		Debug.Log("Current version " + CurrentBundleVersion.version);
 		if (googleAnalytics != null) {
@@ -308,6 +310,8 @@ public class GameManager : MonoBehaviour
 
 		if(!reset){
 			levelNumber += 1;
+		} else {
+			levelNumber = 0;
 		}
 		GALogScreen("Level " + levelNumber);
 		// Only true for a reset start, so GameStart is logged once per run.
@@ -323,7 +327,6 @@ public class GameManager : MonoBehaviour
 			BombsCount = 1;
 			gemsCollectedGlobal = 0;
 			dirtCollectedGlobal = 0;
-			levelNumber = 0;
 		}
 
 		InitGame (mode);

@@ -16,6 +16,7 @@ public class SocialLinker : MonoBehaviour {
 	/// </summary>
 	IEnumerator OpenAppOrPage(string appUrl, string pageUrl) {
 		//restart openning the apps from scratch when pressed twice before coming back from the first opening
+		leftApp = false;
 		Application.OpenURL(appUrl);
 		yield return new WaitForSeconds(1);       //1 second timeout before trying the other url to be sure the phone had the time to switch to the new app because of uri scheme
 		// Consumes the flag so the next attempt starts clean.

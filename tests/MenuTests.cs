@@ -104,6 +104,11 @@ public class MenuTests : Play
 		Do("wait 1");
 		Assert.Contains("Open URL: fb://page", log.ToString());
 		Assert.DoesNotContain("Open URL: https://www.facebook.com", log.ToString());
+
+		log.GetStringBuilder().Clear();
+		Engine.SendToAll("OnApplicationPause");
+		Do("twitterButton", "wait 1");
+		Assert.Contains("Open URL: https://twitter.com/example_user", log.ToString());
 	}
 
 	[Fact]
