@@ -97,8 +97,8 @@ public class MenuHandler : SocialLinker {
         reviveWithGobletsButton.onClick.AddListener(() =>
         {
             // The value Revive returns is sent as the event value for the goblet revive.
-            int dom = GameManager.instance.Revive(true);
-            GameManager.instance.GALogEvent("GameState", "ReviveWithGoblets", string.Empty, dom);
+            int gobletsSpent = GameManager.instance.Revive(true);
+            GameManager.instance.GALogEvent("GameState", "ReviveWithGoblets", string.Empty, gobletsSpent);
         });
 
         reviveWithAdButton.onClick.AddListener(() =>
