@@ -273,7 +273,7 @@ public class BoardManager : MonoBehaviour
 	}
 
 	static float darkestBrightness = 0.3f;
-	static float darkerBrightnness = 0.6f;
+	static float darkerBrightness = 0.6f;
 	static float lighterBrightness = 0.8f;
 	
 	
@@ -309,7 +309,7 @@ public class BoardManager : MonoBehaviour
 			return;
 		}
 		
-		actor.SetBrightness(darkerBrightnness);
+		actor.SetBrightness(darkerBrightness);
 	}
 	
 	public void UpdateLight(float x, float y){
@@ -323,7 +323,7 @@ public class BoardManager : MonoBehaviour
 		
 		// Random jitter each tick makes the light flicker; darkest spans 0.27 to 0.40.
 		darkestBrightness = 0.3f + Random.Range(-0.03f, 0.10f);
-		darkerBrightnness = 0.6f + Random.Range(-0.03f, 0.10f);
+		darkerBrightness = 0.6f + Random.Range(-0.03f, 0.10f);
 		lighterBrightness = 0.8f + Random.Range(-0.03f, 0.10f);
 
 		int player_x = (int)x;
