@@ -74,9 +74,8 @@ public abstract class Actor : MonoBehaviour
 	/// Quadratic ease-in: start b, change c, over duration d; at t = d/2 the value is b + c/4.
 	/// </summary>
 	float QuadEaseIn(float t, float b , float c, float d) {
-		float g = c;
 		t = t / d;
-		return g * t * t + b;
+		return c * t * t + b;
 	}
 	
 	public IEnumerator BackEaseOutTile (Vector3 toPosition, float duration)

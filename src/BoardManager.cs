@@ -182,7 +182,7 @@ public class BoardManager : MonoBehaviour
 	            Vector3 randomPosition = RandomPosition();
 				
 				//Used for animation
-				Vector3 currentPosition = new Vector3(randomPosition.x, 22, randomPosition.z);;
+				Vector3 currentPosition = new Vector3(randomPosition.x, 22, randomPosition.z);
 				
 				GameObject tileInstance = Instantiate (tile, currentPosition, Quaternion.identity) as GameObject;
 				
@@ -402,9 +402,7 @@ public class BoardManager : MonoBehaviour
 		GameObject go = GetTile(x,y);
 		
 		if( go != null){
-			Actor a = (Actor)go.GetComponent<Actor>();
-		
-			return a;
+			return go.GetComponent<Actor>();
 		}
 		
 		return null;

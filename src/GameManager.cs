@@ -362,7 +362,7 @@ public class GameManager : MonoBehaviour
 		if (boardManager.levelIsDark) {
 			mainCamera.backgroundColor = Color.black;
 		} else {
-			mainCamera.backgroundColor = (Color32)new Color32(41, 32, 32, 255);
+			mainCamera.backgroundColor = new Color32(41, 32, 32, 255);
 		}
 
 		//Creates game objects

@@ -52,7 +52,7 @@ public class Player : Actor
             {
                 dPadHolder = dPad.transform.FindChild("dPadHolder");
 
-                if (dPadHolder != null && dPadHolder != null)
+                if (dPadHolder != null)
                 {
                     Image dPadImage = dPadHolder.GetComponent<Image>();
                     if (GameManager.instance.settingsManager.ControlSchema == SettingsManager.ControlSchemas.DPadL)
