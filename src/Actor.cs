@@ -78,7 +78,7 @@ public abstract class Actor : MonoBehaviour
 		return c * t * t + b;
 	}
 	
-	public IEnumerator BackEaseOutTile (Vector3 toPosition, float duration)
+	public IEnumerator QuadEaseInTile (Vector3 toPosition, float duration)
     {
 
 		// A zero duration skips the loop body only if t starts above zero, so the tile still snaps

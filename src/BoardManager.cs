@@ -190,7 +190,7 @@ public class BoardManager : MonoBehaviour
 				
 				// Duration grows with height and column, e.g. cell (8,16) lands in 16/16 + 8/40 +
 				// 0.1 = 1.3 s, giving a staggered fall.
-				StartCoroutine(a.BackEaseOutTile(randomPosition, (( randomPosition.y / 16 ) + (randomPosition.x/40) + 0.1f) ) );
+				StartCoroutine(a.QuadEaseInTile(randomPosition, (( randomPosition.y / 16 ) + (randomPosition.x/40) + 0.1f) ) );
 				
 				tileInstance.transform.SetParent (boardHolder);
 				
